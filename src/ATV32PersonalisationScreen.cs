@@ -366,11 +366,17 @@ namespace ATV32Personalisation
         }
 
         /// <summary>
-        /// Gets the HMI item of the selected node of a tree, null when none
+        /// Gets the HMI item of the node selected in a tree, or null when none is selected or the
+        /// target list is full (the user is then told so)
         /// </summary>
-        private static HMIData GetSelectedData(TreeView tree)
+        private HMIData GetDataToAdd(TreeView tree, bool bListFull, string strFullMessage)
         {
             HMINode node = tree.SelectedNode as HMINode;
+            if (node != null && bListFull)
+            {
+                MessageBox.Show(this, strFullMessage, Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return null;
+            }
             return (node != null) ? node.ParamStatusPty : null;
         }
 
@@ -433,19 +439,13 @@ namespace ATV32Personalisation
         /// </summary>
         private void ButtonMyMenuAdd_Click(object sender, EventArgs e)
         {
-            HMIData data = GetSelectedData(m_TreeMyMenu);
-            if (data == null)
+            HMIData data = GetDataToAdd(m_TreeMyMenu, m_Manager.IsMyMenuListFull(), "My Menu is full.");
+            if (data != null)
             {
-                return;
+                int iPosition = m_ListMyMenu.Items.Count;
+                m_Manager.Add(data, iPosition);
+                RefreshMyMenuList(iPosition);
             }
-            if (m_Manager.IsMyMenuListFull())
-            {
-                MessageBox.Show(this, "My Menu is full.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
-            int iPosition = m_ListMyMenu.Items.Count;
-            m_Manager.Add(data, iPosition);
-            RefreshMyMenuList(iPosition);
         }
 
         /// <summary>
@@ -470,19 +470,13 @@ namespace ATV32Personalisation
         /// </summary>
         private void ButtonParamAdd_Click(object sender, EventArgs e)
         {
-            HMIData data = GetSelectedData(m_TreeParameters);
-            if (data == null)
+            HMIData data = GetDataToAdd(m_TreeParameters, m_Manager.IsPersonalizedParamListFull(), "The personalized parameters list is full.");
+            if (data != null)
             {
-                return;
+                int iPosition = m_ListParameters.Items.Count;
+                m_Manager.AddToParameterTabTargetZone(data, iPosition);
+                RefreshParametersList(iPosition);
             }
-            if (m_Manager.IsPersonalizedParamListFull())
-            {
-                MessageBox.Show(this, "The personalized parameters list is full.", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                return;
-            }
-            int iPosition = m_ListParameters.Items.Count;
-            m_Manager.AddToParameterTabTargetZone(data, iPosition);
-            RefreshParametersList(iPosition);
         }
 
         /// <summary>

@@ -658,6 +658,7 @@ namespace ATV32Personalisation
                 HMINode Monitoring = FieldGroupNode(monitoringTabs, null);
                 m_RootParameters.Nodes.Add(Monitoring);
                 MapPersonalizedParameterAddressToParameters(m_RootParameters);
+                UpdateParameterMenuPositionForParameterTab();
                 //we precised auparavant that the tree is sorted accroding the treePos.
                 //this root is used as root of map to know the hmi item associated with parameters
                 Sort(m_RootParameters);

@@ -370,9 +370,9 @@ namespace ParametersManager.Valorizations.Tools
 
         public static void Save(string strFile, ParameterModel model)
         {
-            XDocument document = XDocument.Load(strFile);
+            XDocument document = XDocument.Load(strFile, LoadOptions.PreserveWhitespace);
             SaveConfigurations(FindModel(document, model.Id), model);
-            document.Save(strFile);
+            document.Save(strFile, SaveOptions.DisableFormatting);
         }
 
         private static XElement FindModel(XDocument document, string strModelId)
