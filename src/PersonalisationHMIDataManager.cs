@@ -653,9 +653,11 @@ namespace ATV32Personalisation
                 {
                     m_RootParameters = null;
                 }
-                //fields the m_TreeView
+                //fields the m_TreeView; its nodes are kept out of the visibility tree's shared list
+                List<HMINode> visibilitySharedList = new List<HMINode>(m_SharedList);
                 m_RootParameters = FieldGroupNode(configTabs, null);
                 HMINode Monitoring = FieldGroupNode(monitoringTabs, null);
+                m_SharedList = visibilitySharedList;
                 m_RootParameters.Nodes.Add(Monitoring);
                 MapPersonalizedParameterAddressToParameters(m_RootParameters);
                 UpdateParameterMenuPositionForParameterTab();
