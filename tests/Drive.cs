@@ -19,6 +19,7 @@ namespace ATV32Personalisation.Tests
     {
         public readonly string m_strFile = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
         public readonly DeviceBrick m_Device;
+        public HMINode m_RootVisibility, m_RootMyMenu, m_RootParameters;
 
         public Drive()
         {
@@ -37,14 +38,14 @@ namespace ATV32Personalisation.Tests
         }
 
         /// <summary>
-        /// A manager with its three trees built, as the screen builds them
+        /// A manager with its three trees built, as the screen builds them; their roots are kept
         /// </summary>
         public PersonalisationHMIDataManager BuildManager()
         {
             PersonalisationHMIDataManager manager = new PersonalisationHMIDataManager(Kernel);
-            manager.Build();
-            manager.BuildMyMenu();
-            manager.BuildParametersTabTreeViewMenu();
+            m_RootVisibility = manager.Build();
+            m_RootMyMenu = manager.BuildMyMenu();
+            m_RootParameters = manager.BuildParametersTabTreeViewMenu();
             return manager;
         }
 

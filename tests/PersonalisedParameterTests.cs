@@ -38,18 +38,6 @@ namespace ATV32Personalisation.Tests
         }
 
         /// <summary>
-        /// The manager built as the screen builds it, with the roots of My Menu and of the parameters tab
-        /// </summary>
-        private static PersonalisationHMIDataManager Build(Drive drive, out HMINode pRootMyMenu, out HMINode pRootParameters)
-        {
-            PersonalisationHMIDataManager manager = new PersonalisationHMIDataManager(drive.Kernel);
-            manager.Build();
-            pRootMyMenu = manager.BuildMyMenu();
-            pRootParameters = manager.BuildParametersTabTreeViewMenu();
-            return manager;
-        }
-
-        /// <summary>
         /// A parameter item outside the drive's data, to fill the lists up to their limits
         /// </summary>
         private static HMIData MakeData(string strId, uint iAddress)
@@ -96,16 +84,16 @@ namespace ATV32Personalisation.Tests
         [Fact]
         public void MyMenuIsBuiltFromTheEntriesThenAddedSwappedAndRemoved()
         {
-            HMINode pRootMyMenu, pRootParameters;
-            PersonalisationHMIDataManager manager = Build(new Drive(), out pRootMyMenu, out pRootParameters);
+            Drive drive = new Drive();
+            PersonalisationHMIDataManager manager = drive.BuildManager();
             List<HMIData> lMyMenu = manager.GetMyMenuList();
             Assert.Equal("ACC HSP", Idents(lMyMenu));
             Assert.Equal(new[] { 0, 1 }, lMyMenu.Select(data => data.GetMyMenuPos()));
 
-            HMIData dataDec = pRootMyMenu.Find("DEC").ParamStatusPty;
+            HMIData dataDec = drive.m_RootMyMenu.Find("DEC").ParamStatusPty;
             Assert.True(manager.Add(dataDec, 2));
             Assert.False(manager.Add(dataDec, 3));                       // already in
-            Assert.False(manager.Add(pRootMyMenu.ParamStatusPty, 3));    // a menu
+            Assert.False(manager.Add(drive.m_RootMyMenu.ParamStatusPty, 3));    // a menu
             Assert.True(manager.SwapMyMenuElement(0, 2));
             Assert.False(manager.SwapMyMenuElement(0, 3));
             Assert.Equal("DEC HSP ACC", Idents(lMyMenu));
@@ -157,9 +145,9 @@ namespace ATV32Personalisation.Tests
         [Fact]
         public void ParametersTabAddsUnvalidatedEntriesUpToFifteen()
         {
-            HMINode pRootMyMenu, pRootParameters;
-            PersonalisationHMIDataManager manager = Build(new Drive(), out pRootMyMenu, out pRootParameters);
-            HMIData dataDec = pRootParameters.Find("DEC").ParamStatusPty;
+            Drive drive = new Drive();
+            PersonalisationHMIDataManager manager = drive.BuildManager();
+            HMIData dataDec = drive.m_RootParameters.Find("DEC").ParamStatusPty;
             Assert.True(manager.AddToParameterTabTargetZone(dataDec, 3));
             Assert.False(manager.AddToParameterTabTargetZone(dataDec, 4));
 
@@ -255,11 +243,10 @@ namespace ATV32Personalisation.Tests
         [Fact]
         public void WrittenUnitCodeAndLabelGiveWayToTheParameterOwnOnes()
         {
-            HMINode pRootMyMenu, pRootParameters;
             Drive drive = new Drive();
-            PersonalisationHMIDataManager manager = Build(drive, out pRootMyMenu, out pRootParameters);
+            PersonalisationHMIDataManager manager = drive.BuildManager();
             manager.PersonalizedParamDico["3104"].CustomizedPrmUint = "";
-            manager.AddToParameterTabTargetZone(pRootParameters.Find("DEC").ParamStatusPty, 3);
+            manager.AddToParameterTabTargetZone(drive.m_RootParameters.Find("DEC").ParamStatusPty, 3);
             manager.PersonalizedParamDico["9002"].IsValidated = true;    // label "Deceleration" and unit "s" as added
             manager.UpdatePersonalizedParameters();
 

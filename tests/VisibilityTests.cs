@@ -16,17 +16,6 @@ namespace ATV32Personalisation.Tests
     public class VisibilityTests
     {
         /// <summary>
-        /// A manager with the visibility tree and My Menu built as the screen builds them; answers the visibility root
-        /// </summary>
-        private static PersonalisationHMIDataManager Open(Drive drive, out HMINode root)
-        {
-            PersonalisationHMIDataManager manager = new PersonalisationHMIDataManager(drive.Kernel);
-            root = manager.Build();
-            manager.BuildMyMenu();
-            return manager;
-        }
-
-        /// <summary>
         /// The node at the end of a path of HMI idents
         /// </summary>
         internal static HMINode Node(TreeNode parent, params string[] strPath)
@@ -81,8 +70,9 @@ namespace ATV32Personalisation.Tests
         [Fact]
         public void HideTakesTheTwinOutOfMyMenuAndKeepsForbiddenMenus()
         {
-            HMINode root;
-            PersonalisationHMIDataManager manager = Open(new Drive(), out root);
+            Drive drive = new Drive();
+            PersonalisationHMIDataManager manager = drive.BuildManager();
+            HMINode root = drive.m_RootVisibility;
             HMINode acc = Node(root, "V0_SimplyStart", "I_ACC");
             HMINode fullAcc = Assert.Single(manager.GetSharedItems(acc));
             Assert.Equal(0, fullAcc.ParamStatusPty.GetMyMenuPos());
@@ -118,8 +108,9 @@ namespace ATV32Personalisation.Tests
         [Fact]
         public void HideAllHidesTheTreeAndEmptiesMyMenuShowAllShowsIt()
         {
-            HMINode root;
-            PersonalisationHMIDataManager manager = Open(new Drive(), out root);
+            Drive drive = new Drive();
+            PersonalisationHMIDataManager manager = drive.BuildManager();
+            HMINode root = drive.m_RootVisibility;
             manager.HideAll();
             // forbidden menus left aside: Hide keeps them, HideAll's walk does not look
             Assert.All(Below(root).Where(n => !n.ParamStatusPty.Forbidden), n => Assert.True(Hidden(n)));
@@ -131,13 +122,11 @@ namespace ATV32Personalisation.Tests
         [Fact]
         public void HideLeavesThePersonalisedParametersAlone()
         {
-            PersonalisationHMIDataManager manager = new PersonalisationHMIDataManager(new Drive().Kernel);
-            HMINode root = manager.Build();
-            manager.BuildMyMenu();
-            manager.BuildParametersTabTreeViewMenu();
+            Drive drive = new Drive();
+            PersonalisationHMIDataManager manager = drive.BuildManager();
             HMIData acc = manager.GetPersonalizedParam(0);
             Assert.Equal("ACC", acc.GetIdentName());
-            manager.Hide(Node(root, "V0_SimplyStart", "I_ACC"));
+            manager.Hide(Node(drive.m_RootVisibility, "V0_SimplyStart", "I_ACC"));
             Assert.Same(acc, manager.GetPersonalizedParam(0));
         }
 
@@ -164,9 +153,8 @@ namespace ATV32Personalisation.Tests
         public void ApplySavesVisibilityProtectionMyMenuEntriesAndGroup()
         {
             Drive drive = new Drive();
-            HMINode root;
-            PersonalisationHMIDataManager manager = Open(drive, out root);
-            manager.Hide(Node(root, "V0_SimplyStart", "I_ACC"));
+            PersonalisationHMIDataManager manager = drive.BuildManager();
+            manager.Hide(Node(drive.m_RootVisibility, "V0_SimplyStart", "I_ACC"));
             manager.Apply();
             IKernel saved = drive.Reload();
             Assert.Equal("True", Atb(saved, "HMI_CONF", "I_ACC", "Hidden"));
@@ -180,8 +168,7 @@ namespace ATV32Personalisation.Tests
         public void ApplyWritesMyMenuInItsOrder()
         {
             Drive drive = new Drive();
-            HMINode root;
-            PersonalisationHMIDataManager manager = Open(drive, out root);
+            PersonalisationHMIDataManager manager = drive.BuildManager();
             Assert.True(manager.SwapMyMenuElement(0, 1));
             manager.Apply();
             IKernel saved = drive.Reload();
@@ -200,8 +187,7 @@ namespace ATV32Personalisation.Tests
             {
                 ParameterTool.GetAttribute("HMI_CONF_MYMENU", "HMI_ENTRY_" + i, "HmiEntryId", drive.Kernel).ChangeFromString(this, strRanks[i]);
             }
-            HMINode root;
-            Open(drive, out root).InitMyMenuParamList();
+            drive.BuildManager().InitMyMenuParamList();
             Assert.Equal(new[] { "HSP", "LFR" }, MyMenuGroup(drive.Kernel));
         }
     }
