@@ -58,9 +58,8 @@ namespace ATV32Personalisation
         {
             IProtocolsManagerPort protocolManager = GetProtocolManager(kernel);
             // Online only when the working physical protocol id equals MODBUS_SL_ID exactly, as C#
-            // string equality is ordinal; a device brick must be registered, since the protocol
-            // manager is used directly.
-            return ( MODBUS_SL_ID == protocolManager.GetWorkingPhysicalProtocol());
+            // string equality is ordinal; offline when no device brick is registered.
+            return (null != protocolManager && MODBUS_SL_ID == protocolManager.GetWorkingPhysicalProtocol());
         }
         private static IDeviceBrick GetRootDevice(DeviceBrick deviceBrick)
         {

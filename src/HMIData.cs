@@ -356,6 +356,14 @@ namespace ATV32Personalisation
             return bIsBoolean;
         }
 
+        /// <summary>
+        /// Returns a copy of this HMI Data, for a cloned node
+        /// </summary>
+        public HMIData Clone()
+        {
+            return (HMIData)MemberwiseClone();
+        }
+
         public static string BuildMyMenuText(HMIData Param)
         {
             return Param.GetIdentName() + " (" + Param.GetShortLabel() + ")";

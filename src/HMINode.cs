@@ -97,10 +97,10 @@ namespace ATV32Personalisation
         public override object Clone()
         {
             // The cast holds because TreeNode.Clone creates an instance of the derived type
-            // through its parameterless constructor; the status and shared flag are then copied
-            // over, as the base clone carries only TreeNode's own state.
+            // through its parameterless constructor; a copy of the status and the shared flag are
+            // then set, as the base clone carries only TreeNode's own state.
             HMINode pCloneNode = (HMINode)base.Clone();
-            pCloneNode.m_ParamStatus = this.m_ParamStatus;
+            pCloneNode.m_ParamStatus = this.m_ParamStatus.Clone();
             pCloneNode.m_bShared = this.m_bShared;
             return pCloneNode;
         }

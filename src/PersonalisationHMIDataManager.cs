@@ -539,6 +539,7 @@ namespace ATV32Personalisation
         public HMINode Build()
         {
             this.m_SharedList.Clear();
+            this.menuList.Clear();
             IGroup nodeGroup = ParameterTool.GetGroup(PersonalisationCte.GetGroupConfigurationTree(), kernel);
             if (nodeGroup != null)
             {
@@ -624,7 +625,7 @@ namespace ATV32Personalisation
                                 int iid = 0;
                                 if (int.TryParse((attr.AsString()), out iid))
                                 {
-                                    if ((HMI = m_RootMyMenu.FindHMI(iid)) != null)
+                                    if (m_RootMyMenu != null && (HMI = m_RootMyMenu.FindHMI(iid)) != null)
                                     {
                                         HMIData dat = HMI.ParamStatusPty;
                                         dat.AddInMyMenu(iPlace++);

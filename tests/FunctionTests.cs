@@ -50,6 +50,7 @@ namespace ATV32Personalisation.Tests
             Assert.False(DeviceTool.IsOnline(drive.Kernel));
             drive.m_Device.ProtocolManager.WorkingPhysicalProtocol = "59629a40-285f-11db-a98b-0800200c9a66";
             Assert.True(DeviceTool.IsOnline(drive.Kernel));
+            Assert.False(DeviceTool.IsOnline(new Kernel()));    // no device brick
 
             Assert.True(DeviceTool.IsSynchronised(drive.Kernel));
             DeviceTool.GetExtraDataParameterManager(drive.Kernel).GetAttribute(m_strSynchronized).ChangeFrom(this, 0);

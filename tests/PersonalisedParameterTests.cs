@@ -108,6 +108,8 @@ namespace ATV32Personalisation.Tests
             manager.RemoveAll();
             Assert.Empty(manager.GetMyMenuList());
             Assert.False(dataHsp.IsInMyMenu());
+            // built again, the full menu is no longer in the visibility tree
+            Assert.Null(manager.BuildMyMenu());
         }
 
         [Fact]

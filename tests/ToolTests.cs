@@ -63,6 +63,12 @@ namespace ATV32Personalisation.Tests
             // a menu is not found by rank, a missing ident at all
             Assert.Null(root.FindHMI(-1));
             Assert.Null(root.Find("TCC"));
+            // a clone has its own status: hiding it leaves the original shown
+            HMINode clone = (HMINode)ith.Clone();
+            ith.Parent.Nodes.Add(clone);
+            clone.SetInvisibleAspect(false);
+            Assert.True(clone.ParamStatusPty.IsHidden());
+            Assert.False(ith.ParamStatusPty.IsHidden());
         }
 
         [Fact]

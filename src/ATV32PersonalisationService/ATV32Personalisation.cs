@@ -39,8 +39,14 @@ namespace ATV32PersonalisationService
                 if (DeviceTool.IsSynchronised(kernel))
                 {
                     dialogBox.LaunchWaitDialogBox();
-                    DownloadConfiguration();
-                    dialogBox.CloseWaitDialogBox();
+                    try
+                    {
+                        DownloadConfiguration();
+                    }
+                    finally
+                    {
+                        dialogBox.CloseWaitDialogBox();
+                    }
                 }
             }//Personnalisation faite on regarde pas 3DUI
             return true;
