@@ -47,15 +47,15 @@ namespace ATV32Personalisation
             // The caller's address is relative to the device parameters model, and adding the '|'
             // char to a string concatenates it, so an address of CFG#A|PRM#B becomes
             // MDL#DeviceParameters|CFG#A|PRM#B.
-            String strFinalAddress = "MDL#DeviceParameters" + '|' + strAddress;
+            String strFinalAddress = m_strPrefixeDPName + '|' + strAddress;
             // Get Parameter
-            IParameter pParam = (IParameter)parametersManagerBrick.GetElement(strFinalAddress);
+            IParameter pParam = null;
             // Returns null when no element exists at the address; once the parameter is found, the
             // named attribute is expected to exist, as its string form is read directly.
             if (null != (pParam = (IParameter)parametersManagerBrick.GetElement(strFinalAddress)))
             {
                 // Get attribute
-                return ((IAttribute)pParam.GetAttribute(strAttributeName)).AsString();
+                return pParam.GetAttribute(strAttributeName).AsString();
             }
             return null;
         }
@@ -69,7 +69,7 @@ namespace ATV32Personalisation
         {
             // For a strConfName of X the address is MDL#DeviceParameters|CFG#X.
             String strFinalAddress = 
-                "MDL#DeviceParameters" + '|' + "CFG#" + strConfName;
+                m_strPrefixeDPName + '|' + "CFG#" + strConfName;
             ParametersManagerBrick parametersManagerBrick = GetParameterManager(kernel);
             IConfiguration result = null;
             if(null != parametersManagerBrick)
@@ -123,7 +123,7 @@ namespace ATV32Personalisation
             {
                 // The model prefix is added here, so strParamConfName is expected in the form
                 // CFG#...|PRM#... without it; a missing or non-parameter element gives null.
-                String strFinalAddress = "MDL#DeviceParameters" + '|' + strParamConfName;
+                String strFinalAddress = m_strPrefixeDPName + '|' + strParamConfName;
                 result = parametersManagerBrick.GetElement(strFinalAddress) as IParameter;
             }
             return result;
@@ -142,7 +142,7 @@ namespace ATV32Personalisation
             // the caller rather than from a failed provider lookup.
             if (null != parametersManagerBrick)
             {
-                String strFinalAddress = "MDL#DeviceParameters" + '|' + strParamConfName;
+                String strFinalAddress = m_strPrefixeDPName + '|' + strParamConfName;
                 result = parametersManagerBrick.GetElement(strFinalAddress) as IParameter;
             }
             return result;
@@ -268,7 +268,6 @@ namespace ATV32Personalisation
         /// <returns>ParametersManagerBrick</returns>
         public static ParametersManagerBrick GetParametersManagerBrick(IKernel kernel)
         {
-            IList<IModel> listModel = GetModelList(kernel);
             // Returns the same brick as GetParameterManager for the same kernel.
             return GetParameterManager(kernel);
         }
