@@ -45,7 +45,7 @@ namespace ATV32Personalisation
         /// <param name="selectedImageIndex">Image that's selected's index</param>
         /// <param name="children"></param>
         public HMINode(string text, int imageIndex, int selectedImageIndex, HMINode[] children)
-            : base(text, imageIndex, selectedImageIndex, (TreeNode[])children)
+            : base(text, imageIndex, selectedImageIndex, children)
         {
             Init();
         }
@@ -65,7 +65,7 @@ namespace ATV32Personalisation
         /// <param name="text"></param>
         /// <param name="children"></param>
         public HMINode(string text, HMINode[] children)
-            : base(text, (TreeNode[])children)
+            : base(text, children)
         {
             Init();
         }

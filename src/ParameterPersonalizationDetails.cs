@@ -66,7 +66,7 @@ namespace ATV32Personalisation
 
         public object Clone()
         {
-            return MemberwiseClone() as ParameterPersonalizationDetails;
+            return MemberwiseClone();
         }
         #endregion
     }

@@ -287,7 +287,7 @@ namespace ATV32Personalisation
 
             foreach (IParameter param in protectedparams)
             {
-                string assocParam = ((IAttribute)param.GetAttribute(PersonalisationCte.GetAttributeHidden())).Parent.Id;
+                string assocParam = param.GetAttribute(PersonalisationCte.GetAttributeHidden()).Parent.Id;
                 assocParam = assocParam.Replace(UnderScoreProtect, "");
               
                 if (!ProtectedParameters.Contains(assocParam))
@@ -306,19 +306,19 @@ namespace ATV32Personalisation
                     if (parameterGroup != null)
                     {
                         uint param = 0;
-                        if (uint.TryParse(((IAttribute)parameterGroup.GetParameter(ParamAddress).GetAttribute(Value)).AsString(), out param))
+                        if (uint.TryParse(parameterGroup.GetParameter(ParamAddress).GetAttribute(Value).AsString(), out param))
                         {
                             ppd.ParamAddress = param;
                             parAddress = param.ToString();
 
                         }
-                        String label = ((IAttribute)parameterGroup.GetParameter(CustomizedPrmLabel).GetAttribute(Value)).AsString();
+                        String label = parameterGroup.GetParameter(CustomizedPrmLabel).GetAttribute(Value).AsString();
                         ppd.CustomizedPrmLabel = label.Trim('\0');
 
-                        ushort div = Convert.ToUInt16(((IAttribute)parameterGroup.GetParameter(Divider).GetAttribute(Value)).AsObject());
+                        ushort div = Convert.ToUInt16(parameterGroup.GetParameter(Divider).GetAttribute(Value).AsObject());
                         ppd.Divider = div;
 
-                        ushort mult = Convert.ToUInt16(((IAttribute)parameterGroup.GetParameter(Multiplier).GetAttribute(Value)).AsObject());
+                        ushort mult = Convert.ToUInt16(parameterGroup.GetParameter(Multiplier).GetAttribute(Value).AsObject());
                         ppd.Multiplier = mult;
 
                         IAttribute offSetAttribute = parameterGroup.GetParameter(Offset).GetAttribute(Value);
@@ -341,12 +341,12 @@ namespace ATV32Personalisation
                             offset = Convert.ToDouble(res[0]);
                         }
                         ppd.Offset = offset;
-                        String ucfg = ((IAttribute)parameterGroup.GetParameter(UnitCfg).GetAttribute(Value)).AsString();
+                        String ucfg = parameterGroup.GetParameter(UnitCfg).GetAttribute(Value).AsString();
                         ppd.UnitCfg = ucfg;
                         Int16 ufgVal = 0;
                         Int16.TryParse(ucfg, out ufgVal);
 
-                        string unit = ((IAttribute)parameterGroup.GetParameter(CustomizedPrmUint).GetAttribute(Value)).AsString();
+                        string unit = parameterGroup.GetParameter(CustomizedPrmUint).GetAttribute(Value).AsString();
                         ppd.CustomizedPrmUint = unit.Trim('\0');
                         if (ufgVal == unitfgValueUnitCustomized)
                         {
@@ -469,8 +469,8 @@ namespace ATV32Personalisation
                     {
                         if (int.Parse(attribute.AsString()) == iValRank)
                         {
-                            sRes = ((IAttribute)paramList[i].GetAttribute(PersonalisationCte.GetAttributeParamId())).AsString();
-                            hidden = ((IAttribute)paramList[i].GetAttribute(PersonalisationCte.GetAttributeHidden())).AsBoolean();
+                            sRes = paramList[i].GetAttribute(PersonalisationCte.GetAttributeParamId()).AsString();
+                            hidden = paramList[i].GetAttribute(PersonalisationCte.GetAttributeHidden()).AsBoolean();
                             break;
                         }
                     }
@@ -790,7 +790,7 @@ namespace ATV32Personalisation
             //resets the MyMenu parameter group				
             FieldParamListFromMyMenuList();
 
-            ushort value = (ushort) (int) CurrentPCDState;
+            ushort value = (ushort) CurrentPCDState;
             pcdValAttribute.ValueChanged -= new IAttributeValueChangedHandler(pcdValAttribute_ValueChanged);
             pcdValAttribute.ChangeFrom(this, value);
 
@@ -841,7 +841,7 @@ namespace ATV32Personalisation
                 {
                     Code = attr.AsString();
                 }
-                Node.Text = Code + "( " + ((IExtendedAttribute)Groupattr).AsString() + " )";
+                Node.Text = Code + "( " + Groupattr.AsString() + " )";
                 Node.NodeFont = new Font(SystemFonts.DefaultFont.FontFamily, SystemFonts.DefaultFont.Size, FontStyle.Bold);
                 Node.Tag = Node.ParamStatusPty;
             }
@@ -858,7 +858,7 @@ namespace ATV32Personalisation
                     // if parameter is cross-checked with the Protected parameter list
                     if ((Paramattr = param1.GetAttribute(PersonalisationCte.GetAttributeIdentHMI())) != null)// if the parameter have hmi Id defined we look if it's in the protected parameter list
                     {
-                        IParameter paramRam = ParameterTool.GetParameter(PersonalisationCte.GetConfigurationRAM(), ((IAttribute)Paramattr).AsString(), kernel);
+                        IParameter paramRam = ParameterTool.GetParameter(PersonalisationCte.GetConfigurationRAM(), Paramattr.AsString(), kernel);
                         
                         if (ProtectedParameters.Contains(paramRam.Id))
                         {
@@ -866,7 +866,7 @@ namespace ATV32Personalisation
                             node.SetHMIParam(param1);
                             node.Tag = node.ParamStatusPty;
                             node.SetParameters(ParameterTool.GetParameter(PersonalisationCte.GetConfigurationConf0(),
-                                ((IAttribute)Paramattr).AsString(), kernel));
+                                Paramattr.AsString(), kernel));
                             node.Text = HMIData.BuildMyMenuText(node.ParamStatusPty);
 
                             CheckSharedElement(node);
@@ -1024,7 +1024,7 @@ namespace ATV32Personalisation
             {
                 if ((Data = GetPersonalizedParam(var)) != null)
                 {
-                   int paramAdd= Convert.ToInt32(((IAttribute)Data.Param.GetAttribute("mbAddress")).AsObject());
+                   int paramAdd= Convert.ToInt32(Data.Param.GetAttribute("mbAddress").AsObject());
                     if (PersonalizedParamDico.ContainsKey(paramAdd.ToString()))
                     {
                         PersonalizedParamDico.Remove(paramAdd.ToString());
@@ -1186,7 +1186,7 @@ namespace ATV32Personalisation
             IParameter param = null;
             if ((param = ParameterTool.GetParameter(PersonalisationCte.GetConfigurationHMI(), hmiData.GetHMIIdentName(), this.pmBrick)) != null)
             {
-                ((IAttribute)param.GetAttribute(PersonalisationCte.GetAttributeHidden())).ChangeFromString(this, hmiData.IsHidden().ToString());
+                param.GetAttribute(PersonalisationCte.GetAttributeHidden()).ChangeFromString(this, hmiData.IsHidden().ToString());
             }
 
             // if it's not a menu it can be protected : menu or master  parameter don't have the protection suffix.
@@ -1196,7 +1196,7 @@ namespace ATV32Personalisation
                 if ((param = ParameterTool.GetParameter(PersonalisationCte.HMI_PROTECTED_PARAMETERS,
                                                         ProtectionParamId, this.pmBrick)) != null)
                 {
-                    ((IAttribute)param.GetAttribute(PersonalisationCte.GetAttributeHidden())).ChangeFromString(this,
+                    param.GetAttribute(PersonalisationCte.GetAttributeHidden()).ChangeFromString(this,
                                                                                                                hmiData
                                                                                                                    .IsHidden()
                                                                                                                    .ToString());
@@ -1215,7 +1215,7 @@ namespace ATV32Personalisation
             if ((param = ParameterTool.GetParameter(PersonalisationCte.GetConfigurationMyMenuHMI(),
                                                     paramMyMenu, kernel)) != null)
             {
-                ((IAttribute)param.GetAttribute(PersonalisationCte.GetAttributeMyMenu())).ChangeFromString(this,
+                param.GetAttribute(PersonalisationCte.GetAttributeMyMenu()).ChangeFromString(this,
                                                                                                            hmiData.GetRank
                                                                                                                ().
                                                                                                                ToString());
@@ -1236,7 +1236,7 @@ namespace ATV32Personalisation
 
             if (param != null)
             {
-                ((IAttribute)param.GetAttribute(PersonalisationCte.GetAttributeMyMenu())).ChangeFromString(this, "");
+                param.GetAttribute(PersonalisationCte.GetAttributeMyMenu()).ChangeFromString(this, "");
             }
         }
 
@@ -1446,14 +1446,14 @@ namespace ATV32Personalisation
             IList<IGroup> personalizedParameters = PersonalizedParamsGroupList;
             for (int paramcount = 0; paramcount < NumberOfParametersThatCanBePersonalized; paramcount++)
             {
-                ((IAttribute)personalizedParameters[paramcount].GetParameter(ParamAddress).GetAttribute(Value)).ChangeFrom(this, 0);
-                ((IAttribute)personalizedParameters[paramcount].GetParameter(CustomizedPrmLabel).GetAttribute(Value)).ChangeFrom(this, string.Empty);
-                ((IAttribute)personalizedParameters[paramcount].GetParameter(CustomizedPrmUint).GetAttribute(Value)).ChangeFrom(this, string.Empty);
-                ((IAttribute)personalizedParameters[paramcount].GetParameter(Divider).GetAttribute(Value)).ChangeFrom(this, 1);
-                ((IAttribute)personalizedParameters[paramcount].GetParameter(Multiplier).GetAttribute(Value)).ChangeFrom(this, 1);
-                ((IAttribute)personalizedParameters[paramcount].GetParameter(Offset).GetAttribute(Value)).ChangeFrom(this, 0);
+                personalizedParameters[paramcount].GetParameter(ParamAddress).GetAttribute(Value).ChangeFrom(this, 0);
+                personalizedParameters[paramcount].GetParameter(CustomizedPrmLabel).GetAttribute(Value).ChangeFrom(this, string.Empty);
+                personalizedParameters[paramcount].GetParameter(CustomizedPrmUint).GetAttribute(Value).ChangeFrom(this, string.Empty);
+                personalizedParameters[paramcount].GetParameter(Divider).GetAttribute(Value).ChangeFrom(this, 1);
+                personalizedParameters[paramcount].GetParameter(Multiplier).GetAttribute(Value).ChangeFrom(this, 1);
+                personalizedParameters[paramcount].GetParameter(Offset).GetAttribute(Value).ChangeFrom(this, 0);
                 ufgVal = 0;
-                ((IAttribute)personalizedParameters[paramcount].GetParameter(UnitCfg).GetAttribute(Value)).ChangeFrom(this, ufgVal);
+                personalizedParameters[paramcount].GetParameter(UnitCfg).GetAttribute(Value).ChangeFrom(this, ufgVal);
 
             }
 
@@ -1486,11 +1486,11 @@ namespace ATV32Personalisation
                             LabelValue = string.Empty;
                         }
                     }
-                    ((IAttribute)personalizedParameters[noOfUpddatedParameters].GetParameter(ParamAddress).GetAttribute(Value)).ChangeFrom(this, addr);
-                    ((IAttribute)personalizedParameters[noOfUpddatedParameters].GetParameter(CustomizedPrmLabel).GetAttribute(Value)).ChangeFrom(this, LabelValue);
-                    ((IAttribute)personalizedParameters[noOfUpddatedParameters].GetParameter(CustomizedPrmUint).GetAttribute(Value)).ChangeFrom(this, UnitValue);
-                    ((IAttribute)personalizedParameters[noOfUpddatedParameters].GetParameter(Divider).GetAttribute(Value)).ChangeFrom(this, entry.Value.Divider);
-                    ((IAttribute)personalizedParameters[noOfUpddatedParameters].GetParameter(Multiplier).GetAttribute(Value)).ChangeFrom(this, entry.Value.Multiplier);
+                    personalizedParameters[noOfUpddatedParameters].GetParameter(ParamAddress).GetAttribute(Value).ChangeFrom(this, addr);
+                    personalizedParameters[noOfUpddatedParameters].GetParameter(CustomizedPrmLabel).GetAttribute(Value).ChangeFrom(this, LabelValue);
+                    personalizedParameters[noOfUpddatedParameters].GetParameter(CustomizedPrmUint).GetAttribute(Value).ChangeFrom(this, UnitValue);
+                    personalizedParameters[noOfUpddatedParameters].GetParameter(Divider).GetAttribute(Value).ChangeFrom(this, entry.Value.Divider);
+                    personalizedParameters[noOfUpddatedParameters].GetParameter(Multiplier).GetAttribute(Value).ChangeFrom(this, entry.Value.Multiplier);
                     if (entry.Value.Offset != 0 && OffSetRawValAttr != null)
                     {
                        IAttribute attrOffset=OffSetRawValAttr;
@@ -1503,7 +1503,7 @@ namespace ATV32Personalisation
                             entry.Value.OffsetRawValue = realOffsetVal;
                         }
                     }
-                     ((IAttribute)personalizedParameters[noOfUpddatedParameters].GetParameter(Offset).GetAttribute(Value)).ChangeFrom(this, entry.Value.OffsetRawValue);
+                     personalizedParameters[noOfUpddatedParameters].GetParameter(Offset).GetAttribute(Value).ChangeFrom(this, entry.Value.OffsetRawValue);
                     ufgVal = (byte)unitfgValueUnitCustomized;
                     if (standardUnits.Contains(UnitValue))
                     {
@@ -1522,7 +1522,7 @@ namespace ATV32Personalisation
                         ufgVal = (byte)unitfgValueForDefaultUnit;
                     }
 
-                    ((IAttribute)personalizedParameters[noOfUpddatedParameters].GetParameter(UnitCfg).GetAttribute(Value)).ChangeFrom(this, ufgVal);
+                    personalizedParameters[noOfUpddatedParameters].GetParameter(UnitCfg).GetAttribute(Value).ChangeFrom(this, ufgVal);
                     noOfUpddatedParameters++;
 
                 }
@@ -1542,14 +1542,14 @@ namespace ATV32Personalisation
                 int unitVal = 1;
                 int offsetVal = 0;
 
-                if (((IAttribute)group.GetParameter(ParamAddress).GetAttribute(Value)).ToString() == parameterAddress.ToString())
+                if (group.GetParameter(ParamAddress).GetAttribute(Value).ToString() == parameterAddress.ToString())
                 {
-                    ((IAttribute)group.GetParameter(ParamAddress).GetAttribute(Value)).ChangeFrom(this, addr);
-                    ((IAttribute)group.GetParameter(CustomizedPrmLabel).GetAttribute(Value)).ChangeFrom(this, emptyValue);
-                    ((IAttribute)group.GetParameter(CustomizedPrmUint).GetAttribute(Value)).ChangeFrom(this, emptyValue);
-                    ((IAttribute)group.GetParameter(Divider).GetAttribute(Value)).ChangeFrom(this, unitVal);
-                    ((IAttribute)group.GetParameter(Multiplier).GetAttribute(Value)).ChangeFrom(this, unitVal);
-                    ((IAttribute)group.GetParameter(Offset).GetAttribute(Value)).ChangeFrom(this, offsetVal);
+                    group.GetParameter(ParamAddress).GetAttribute(Value).ChangeFrom(this, addr);
+                    group.GetParameter(CustomizedPrmLabel).GetAttribute(Value).ChangeFrom(this, emptyValue);
+                    group.GetParameter(CustomizedPrmUint).GetAttribute(Value).ChangeFrom(this, emptyValue);
+                    group.GetParameter(Divider).GetAttribute(Value).ChangeFrom(this, unitVal);
+                    group.GetParameter(Multiplier).GetAttribute(Value).ChangeFrom(this, unitVal);
+                    group.GetParameter(Offset).GetAttribute(Value).ChangeFrom(this, offsetVal);
                 }
             }
         }
@@ -1567,12 +1567,12 @@ namespace ATV32Personalisation
                 int unitVal = 1;
                 int offsetVal = 0;
 
-                ((IAttribute)group.GetParameter(ParamAddress).GetAttribute(Value)).ChangeFrom(this, addr);
-                ((IAttribute)group.GetParameter(CustomizedPrmLabel).GetAttribute(Value)).ChangeFrom(this, emptyValue);
-                ((IAttribute)group.GetParameter(CustomizedPrmUint).GetAttribute(Value)).ChangeFrom(this, emptyValue);
-                ((IAttribute)group.GetParameter(Divider).GetAttribute(Value)).ChangeFrom(this, unitVal);
-                ((IAttribute)group.GetParameter(Multiplier).GetAttribute(Value)).ChangeFrom(this, unitVal);
-                ((IAttribute)group.GetParameter(Offset).GetAttribute(Value)).ChangeFrom(this, offsetVal);
+                group.GetParameter(ParamAddress).GetAttribute(Value).ChangeFrom(this, addr);
+                group.GetParameter(CustomizedPrmLabel).GetAttribute(Value).ChangeFrom(this, emptyValue);
+                group.GetParameter(CustomizedPrmUint).GetAttribute(Value).ChangeFrom(this, emptyValue);
+                group.GetParameter(Divider).GetAttribute(Value).ChangeFrom(this, unitVal);
+                group.GetParameter(Multiplier).GetAttribute(Value).ChangeFrom(this, unitVal);
+                group.GetParameter(Offset).GetAttribute(Value).ChangeFrom(this, offsetVal);
             }
         }
         #endregion
