@@ -560,7 +560,7 @@ namespace ATV32Personalisation
                 Sort(m_RootVisibilityNode);
                 m_LeafList.Clear();
                 // gets pch value
-                pcdValAttribute = ParameterTool.GetAttribute("RAM", "PCD", "Value", kernel);
+                pcdValAttribute = ParameterTool.GetAttribute(PersonalisationCte.GetConfigurationRAM(), "PCD", Value, kernel);
                 return m_RootVisibilityNode;
             }
             return null;
@@ -646,7 +646,7 @@ namespace ATV32Personalisation
         public HMINode BuildParametersTabTreeViewMenu()
         {
             // builds the parameters tree from HMI Configuration (order, hidden)
-            IGroup configTabs = ParameterTool.GetGroup(@"HmiMenu_V0_ConfigurationMenu", kernel);
+            IGroup configTabs = ParameterTool.GetGroup(PersonalisationCte.GetGroupConfigurationTree(), kernel);
             IGroup monitoringTabs = ParameterTool.GetGroup(@"HmiMenu_V0_MenuMonitoring", kernel);
             if (configTabs != null)
             {
@@ -1375,7 +1375,7 @@ namespace ATV32Personalisation
             int iNumberConfigFile = 2;
 
             byte[] arrayteste = new byte[iNumberDataProvisioned * iNumberFields * iNumberConfigFile];
-            byte[] parameterGroupFileOffset = new byte[3];
+            byte[] parameterGroupFileOffset = new byte[iNumberFields];
 
             parameterGroupFileOffset[0] = 18;
             parameterGroupFileOffset[1] = 19;
@@ -1442,7 +1442,7 @@ namespace ATV32Personalisation
         internal void UpdatePersonalizedParameters()
         {
             int noOfUpddatedParameters = 0;
-            byte ufgVal = 64;
+            byte ufgVal = (byte)unitfgValueUnitCustomized;
             IList<IGroup> personalizedParameters = PersonalizedParamsGroupList;
             for (int paramcount = 0; paramcount < NumberOfParametersThatCanBePersonalized; paramcount++)
             {
@@ -1475,12 +1475,12 @@ namespace ATV32Personalisation
 
                     if (param != null)
                     {
-                        IExtendedAttribute unitLabelAttr = param.GetAttribute("UnitLabel");
+                        IExtendedAttribute unitLabelAttr = param.GetAttribute(UnitLabel);
                         if (unitLabelAttr != null)
                         {
                             sUnitLabel = unitLabelAttr.AsString();
                         }
-                        IExtendedAttribute shortLabelAttr = param.GetAttribute("ShortLabel");
+                        IExtendedAttribute shortLabelAttr = param.GetAttribute(ShortLabel);
                         if (shortLabelAttr != null && shortLabelAttr.AsString().Equals(LabelValue))
                         {
                             LabelValue = string.Empty;
