@@ -369,9 +369,7 @@ namespace ATV32Personalisation
         private void ProcessNodeHandle(object status)
         {
             NodeStatus pNodeStatus = (NodeStatus)status;
-            Boolean bIsHidden = pNodeStatus.IsHidden;
-            Boolean bIsRecursive = pNodeStatus.IsRecursive;
-            pNodeStatus.node.ChangeStatusParamNode(bIsHidden, bIsRecursive);
+            pNodeStatus.node.ChangeStatusParamNode(pNodeStatus.IsHidden, pNodeStatus.IsRecursive);
         }
 
         /// <summary>

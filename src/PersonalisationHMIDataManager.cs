@@ -312,14 +312,11 @@ namespace ATV32Personalisation
                             parAddress = param.ToString();
 
                         }
-                        String label = parameterGroup.GetParameter(CustomizedPrmLabel).GetAttribute(Value).AsString();
-                        ppd.CustomizedPrmLabel = label.Trim('\0');
+                        ppd.CustomizedPrmLabel = parameterGroup.GetParameter(CustomizedPrmLabel).GetAttribute(Value).AsString().Trim('\0');
 
-                        ushort div = Convert.ToUInt16(parameterGroup.GetParameter(Divider).GetAttribute(Value).AsObject());
-                        ppd.Divider = div;
+                        ppd.Divider = Convert.ToUInt16(parameterGroup.GetParameter(Divider).GetAttribute(Value).AsObject());
 
-                        ushort mult = Convert.ToUInt16(parameterGroup.GetParameter(Multiplier).GetAttribute(Value).AsObject());
-                        ppd.Multiplier = mult;
+                        ppd.Multiplier = Convert.ToUInt16(parameterGroup.GetParameter(Multiplier).GetAttribute(Value).AsObject());
 
                         IAttribute offSetAttribute = parameterGroup.GetParameter(Offset).GetAttribute(Value);
                         if (OffSetRawValAttr == null)
@@ -358,8 +355,7 @@ namespace ATV32Personalisation
                             int index = ufgVal - unitfgValueUnitInStandrdUnitList;
                             if (index < standardUnits.Count)
                             {
-                                string standardUnit = standardUnits[index];
-                                ppd.CustomizedPrmUint = standardUnit;
+                                ppd.CustomizedPrmUint = standardUnits[index];
                             }
                             else
                             {
@@ -680,9 +676,6 @@ namespace ATV32Personalisation
             HMINode hmiNode = null;
             
             double val;
-            ushort divider = 1;
-            ushort multiplier = 1;
-            double offset = 0;
             for (int i = 0; i < m_RootParameters.Nodes.Count; i++)
             {
                 hmiNode = (HMINode)m_RootParameters.Nodes[i];
@@ -703,11 +696,7 @@ namespace ATV32Personalisation
                             {
                                 ListOfPersonalizedParam.Add(hmiNode.ParamStatusPty);
                                 ParameterPersonalizationDetails ppd = PersonalizedParamDico[adress.ToString()];
-                                 divider = ppd.Divider;
-                                 multiplier = ppd.Multiplier;
-                                 offset = ppd.Offset;
-                                double paramValue = ppd.ParameterCurrentValue*multiplier / divider + offset;
-                                ppd.ParamResultValue = paramValue;
+                                ppd.ParamResultValue = ppd.ParameterCurrentValue*ppd.Multiplier / ppd.Divider + ppd.Offset;
                             }
                         }
                     }
@@ -1493,10 +1482,9 @@ namespace ATV32Personalisation
                     personalizedParameters[noOfUpddatedParameters].GetParameter(Multiplier).GetAttribute(Value).ChangeFrom(this, entry.Value.Multiplier);
                     if (entry.Value.Offset != 0 && OffSetRawValAttr != null)
                     {
-                       IAttribute attrOffset=OffSetRawValAttr;
                         string offsetDisplayValue = entry.Value.Offset.ToString();
                        
-                        string offsetRealValue = Atv32PmBrick.TransformDisplayedValueToRealValue(attrOffset, offsetDisplayValue);
+                        string offsetRealValue = Atv32PmBrick.TransformDisplayedValueToRealValue(OffSetRawValAttr, offsetDisplayValue);
                         short realOffsetVal= 0;
                         if (short.TryParse(offsetRealValue, out realOffsetVal))
                         {
@@ -1507,10 +1495,8 @@ namespace ATV32Personalisation
                     ufgVal = (byte)unitfgValueUnitCustomized;
                     if (standardUnits.Contains(UnitValue))
                     {
-                        ufgVal = (byte)unitfgValueUnitInStandrdUnitList;
-                        int Res = unitfgValueUnitInStandrdUnitList;
                         int index = standardUnits.IndexOf(UnitValue);
-                        ufgVal = (byte)(Res + index);
+                        ufgVal = (byte)(unitfgValueUnitInStandrdUnitList + index);
                     }
                     else if (UnitValue == string.Empty)
                     {
