@@ -132,7 +132,7 @@ namespace ATV32Personalisation
         #region Méthodes statiques
 
         /// <summary>
-        /// Build with mene uist
+        /// Builds the path of the parent menus
         /// </summary>
         /// <param name="Node">HMINode</param>
         /// <returns>String</returns>

@@ -184,12 +184,12 @@ namespace ATV32Personalisation
         public readonly List<string> keyCharacters = new List<string>() { " ", ".", ",", ":", ";", "!", "?", "%", "/", "=", "+", "-", "_", "(", ")", "#", "\"", "&" };
         
         //The unit of the HMIData is  customized
-        private Int32 unitfgValueUnitCustomized = 64;
+        private Int32 unitCfgValueUnitCustomized = 64;
         //the unit of the HMIData is Standard
-        private Int32 unitfgValueUnitInStandrdUnitList = 128;
-        private Int32 unitfgValueBitMapUnits = 192;
+        private Int32 unitCfgValueUnitInStandardUnitList = 128;
+        private Int32 unitCfgValueBitMapUnits = 192;
         //value of unit customization for the UI without any customized unitId
-        private int unitfgValueForDefaultUnit;
+        private int unitCfgValueForDefaultUnit;
 
         #endregion
 
@@ -345,14 +345,14 @@ namespace ATV32Personalisation
 
                         string unit = parameterGroup.GetParameter(CustomizedPrmUint).GetAttribute(Value).AsString();
                         ppd.CustomizedPrmUint = unit.Trim('\0');
-                        if (ufgVal == unitfgValueUnitCustomized)
+                        if (ufgVal == unitCfgValueUnitCustomized)
                         {
                             ppd.CustomizedPrmUint = unit.Trim('\0');
                             ppd.UnitType = UnitType.Customized;
                         }
-                        else if (ufgVal >= unitfgValueUnitInStandrdUnitList)
+                        else if (ufgVal >= unitCfgValueUnitInStandardUnitList)
                         {
-                            int index = ufgVal - unitfgValueUnitInStandrdUnitList;
+                            int index = ufgVal - unitCfgValueUnitInStandardUnitList;
                             if (index < standardUnits.Count)
                             {
                                 ppd.CustomizedPrmUint = standardUnits[index];
@@ -670,15 +670,15 @@ namespace ATV32Personalisation
         /// <summary>
         /// binding the personalized parameter list with the Hmindata
         /// </summary>
-        /// <param name="m_RootParameters">Root node hold the HMi including monitoring and configuration tabs</param>
-        private void MapPersonalizedParameterAddressToParameters(HMINode m_RootParameters)
+        /// <param name="Parent">Root node hold the HMi including monitoring and configuration tabs</param>
+        private void MapPersonalizedParameterAddressToParameters(HMINode Parent)
         {
             HMINode hmiNode = null;
             
             double val;
-            for (int i = 0; i < m_RootParameters.Nodes.Count; i++)
+            for (int i = 0; i < Parent.Nodes.Count; i++)
             {
-                hmiNode = (HMINode)m_RootParameters.Nodes[i];
+                hmiNode = (HMINode)Parent.Nodes[i];
                 if (!hmiNode.ParamStatusPty.IsMenu())
                 {
                     if (hmiNode.ParamStatusPty.GetParameterAddress()>0)
@@ -1363,7 +1363,7 @@ namespace ATV32Personalisation
             int iNumberFields = 3;
             int iNumberConfigFile = 2;
 
-            byte[] arrayteste = new byte[iNumberDataProvisioned * iNumberFields * iNumberConfigFile];
+            byte[] data = new byte[iNumberDataProvisioned * iNumberFields * iNumberConfigFile];
             byte[] parameterGroupFileOffset = new byte[iNumberFields];
 
             parameterGroupFileOffset[0] = 18;
@@ -1375,14 +1375,14 @@ namespace ATV32Personalisation
             {
                 for (byte i = 0; i < iNumberConfigFile; i++)
                 {
-                    arrayteste[index++] = 0;
-                    arrayteste[index++] = 0;
-                    arrayteste[index++] = parameterGroupFileOffset[j];
-                    arrayteste[index++] = i;
+                    data[index++] = 0;
+                    data[index++] = 0;
+                    data[index++] = parameterGroupFileOffset[j];
+                    data[index++] = i;
                 }
             }
 
-            DownloadFileService.DownloadFiles(arrayteste, kernel);
+            DownloadFileService.DownloadFiles(data, kernel);
         }
 
         /// <summary>
@@ -1431,7 +1431,7 @@ namespace ATV32Personalisation
         internal void UpdatePersonalizedParameters()
         {
             int noOfUpddatedParameters = 0;
-            byte ufgVal = (byte)unitfgValueUnitCustomized;
+            byte ufgVal = (byte)unitCfgValueUnitCustomized;
             IList<IGroup> personalizedParameters = PersonalizedParamsGroupList;
             for (int paramcount = 0; paramcount < NumberOfParametersThatCanBePersonalized; paramcount++)
             {
@@ -1492,20 +1492,20 @@ namespace ATV32Personalisation
                         }
                     }
                      personalizedParameters[noOfUpddatedParameters].GetParameter(Offset).GetAttribute(Value).ChangeFrom(this, entry.Value.OffsetRawValue);
-                    ufgVal = (byte)unitfgValueUnitCustomized;
+                    ufgVal = (byte)unitCfgValueUnitCustomized;
                     if (standardUnits.Contains(UnitValue))
                     {
                         int index = standardUnits.IndexOf(UnitValue);
-                        ufgVal = (byte)(unitfgValueUnitInStandrdUnitList + index);
+                        ufgVal = (byte)(unitCfgValueUnitInStandardUnitList + index);
                     }
                     else if (UnitValue == string.Empty)
                     {
-                        ufgVal = (byte)unitfgValueUnitInStandrdUnitList; // the unit value is made empty
+                        ufgVal = (byte)unitCfgValueUnitInStandardUnitList; // the unit value is made empty
                     }
 
                     if (UnitValue.Equals(sUnitLabel))
                     {
-                        ufgVal = (byte)unitfgValueForDefaultUnit;
+                        ufgVal = (byte)unitCfgValueForDefaultUnit;
                     }
 
                     personalizedParameters[noOfUpddatedParameters].GetParameter(UnitCfg).GetAttribute(Value).ChangeFrom(this, ufgVal);
